@@ -729,6 +729,7 @@ namespace KNmCodisBD.ServiceReference
         object AS_DataRequest(string ProviderName, object[] Data);
 
         [System.ServiceModel.OperationContractAttribute(Action = "http://kactus/IKNmCodisWCF/AS_GetProviderNames", ReplyAction = "http://kactus/IKNmCodisWCF/AS_GetProviderNamesResponse")]
+        [System.ServiceModel.ServiceKnownType(typeof(object[]))]
         object AS_GetProviderNames();
 
         [System.ServiceModel.OperationContractAttribute(Action = "http://kactus/IKNmCodisWCF/AS_GetParams", ReplyAction = "http://kactus/IKNmCodisWCF/AS_GetParamsResponse")]
