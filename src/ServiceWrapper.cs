@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Description;
@@ -19,7 +23,51 @@ namespace KactusDiscovery
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None));
             factory.Endpoint.Address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + factory.Endpoint.Contract.Name);
             KnownTypesSerializerBehavior.Aplicar(factory.Endpoint);
-            Channel = factory.CreateChannel();
+            Channel = (T)new CanalSesion(factory.CreateChannel(), factory.Endpoint.Binding.SendTimeout).GetTransparentProxy();
+        }
+
+        /// <summary>
+        /// Mono no informa la caída de la sesión net.tcp como .NET Framework: la llamada siguiente sale al instante con
+        /// TimeoutException. Este proxy la entrega como CommunicationException; un tiempo agotado de verdad sigue igual.
+        /// </summary>
+        private class CanalSesion : RealProxy, IRemotingTypeInfo
+        {
+            private readonly T canal;
+            private readonly TimeSpan limite;
+
+            public CanalSesion(T canal, TimeSpan limite) : base(typeof(T))
+            {
+                this.canal = canal;
+                this.limite = limite;
+            }
+
+            public string TypeName { get; set; }
+
+            public bool CanCastTo(Type fromType, object o)
+            {
+                return fromType.IsInstanceOfType(canal);
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage llamada = (IMethodCallMessage)msg;
+                object[] args = llamada.Args;
+                DateTime inicio = DateTime.UtcNow;
+                try
+                {
+                    object resultado = llamada.MethodBase.Invoke(canal, args);
+                    return new ReturnMessage(resultado, args, args.Length, llamada.LogicalCallContext, llamada);
+                }
+                catch (TargetInvocationException ex)
+                {
+                    Exception error = ex.InnerException;
+                    if (error is TimeoutException && DateTime.UtcNow - inicio < limite)
+                    {
+                        error = new CommunicationException(error.Message, error);
+                    }
+                    return new ReturnMessage(error, llamada);
+                }
+            }
         }
     }
 
