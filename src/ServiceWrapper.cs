@@ -23,22 +23,20 @@ namespace KactusDiscovery
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None));
             factory.Endpoint.Address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + factory.Endpoint.Contract.Name);
             KnownTypesSerializerBehavior.Aplicar(factory.Endpoint);
-            Channel = (T)new CanalSesion(factory.CreateChannel(), factory.Endpoint.Binding.SendTimeout).GetTransparentProxy();
+            Channel = (T)new CanalSesion(factory.CreateChannel()).GetTransparentProxy();
         }
 
         /// <summary>
         /// Mono no informa la caída de la sesión net.tcp como .NET Framework: la llamada siguiente sale al instante con
-        /// TimeoutException. Este proxy la entrega como CommunicationException; un tiempo agotado de verdad sigue igual.
+        /// TimeoutException. Este proxy la entrega como CommunicationException; un tiempo agotado de verdad (OperationTimeout del canal) sigue igual.
         /// </summary>
         private class CanalSesion : RealProxy, IRemotingTypeInfo
         {
             private readonly T canal;
-            private readonly TimeSpan limite;
 
-            public CanalSesion(T canal, TimeSpan limite) : base(typeof(T))
+            public CanalSesion(T canal) : base(typeof(T))
             {
                 this.canal = canal;
-                this.limite = limite;
             }
 
             public string TypeName { get; set; }
@@ -61,7 +59,7 @@ namespace KactusDiscovery
                 catch (TargetInvocationException ex)
                 {
                     Exception error = ex.InnerException;
-                    if (error is TimeoutException && DateTime.UtcNow - inicio < limite)
+                    if (error is TimeoutException && DateTime.UtcNow - inicio < ((IContextChannel)canal).OperationTimeout)
                     {
                         error = new CommunicationException(error.Message, error);
                     }

@@ -43,6 +43,10 @@ namespace KNmCodisBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((System.ServiceModel.IClientChannel)com).Abort();
+            }
             com = new KactusDiscovery.ServiceWrapper<IKNmCodisWCF>(valueA, valueB).Channel;
 
         }
@@ -108,16 +112,7 @@ namespace KNmCodisBD
             }
             catch (System.TimeoutException ex)
             {
-                InicializaServer();
-                object XResultados = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (XResultados == null)
-                {
-                    return (object)DBNull.Value;
-                }
-                else
-                {
-                    return XResultados;
-                }
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {
@@ -343,13 +338,13 @@ namespace KNmCodisBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.Exception ex)
             {
@@ -600,13 +595,8 @@ namespace KNmCodisBD
             }
             catch (System.TimeoutException ex)
             {
-                InicializaServer();
-                object[] iDataIN = (object[])pDataIN;
-                // variable de salida castear
-                object[] pDataOutput;
-                int iResultado = com.EjecutarSQL(iDataIN, out pDataOutput, out pStError);
-                pDataOUT = pDataOutput;
-                return iResultado;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+
             }
             catch (System.Exception ex)
             {

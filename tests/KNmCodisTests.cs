@@ -4,14 +4,18 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Dispatcher;
+using System.Threading;
 using Xunit;
 
 namespace Tests
 {
     // Cada prueba aloja el stand-in en un puerto libre y entra como el cliente de escritorio: Set_Appserver + ProgramLogin.
-    public class KNmCodisTests : IDisposable
+    public class KNmCodisTests : IDisposable, IDispatchMessageInspector
     {
         private delegate int Proceso(object pDataIn, out object pDataOut, out string pStError);
 
@@ -187,9 +191,39 @@ namespace Tests
             Assert.NotEmpty(error);
             Entrar();
             Reiniciar();
-            Assert.Equal(0, codis.ProgramLogin(ingreso, out salida, out error));
+            Assert.Equal(1, codis.ProgramLogin(ingreso, out salida, out error));
             Assert.Equal(0, salida);
             Assert.NotEmpty(error);
+        }
+
+        // el servidor aplica la llamada y responde tarde: el cliente agota su tiempo y no debe reenviarla
+        [Fact]
+        public void TiempoAgotado_ApplyUpdatesYEjecutarSQLNoSeReenvian()
+        {
+            ((ChannelDispatcher)host.ChannelDispatchers[0]).Endpoints[0].DispatchRuntime.MessageInspectors.Add(this);
+            Action[] actualizan =
+            {
+                () => codis.AS_ApplyUpdates("Empleados", new object[] { 1, "Ana" }, 0, out cuenta, ref ownerData),
+                () => codis.EjecutarSQL(new object[] { "update" }, out salida, out error),
+            };
+            foreach (Action llamada in actualizan)
+            {
+                Entrar();
+                ((IContextChannel)typeof(KNmCodis).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(codis)).OperationTimeout = TimeSpan.FromSeconds(1);
+                impreso.GetStringBuilder().Clear();
+                Assert.Contains("TimeoutException", Assert.Throws<COMException>(llamada).Message);
+                Assert.Single(impreso.ToString().Trim().Split('\n'));
+            }
+        }
+
+        object IDispatchMessageInspector.AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
+        {
+            return null;
+        }
+
+        void IDispatchMessageInspector.BeforeSendReply(ref Message reply, object correlationState)
+        {
+            Thread.Sleep(2000);
         }
 
         [Fact]
