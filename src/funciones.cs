@@ -86,7 +86,7 @@ namespace KNmCodisBD
                 XResultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (XResultado == null)
                 {
-                    return (object)DBNull.Value;
+                    return DBNull.Value;
                 }
                 else
                 {
@@ -103,7 +103,7 @@ namespace KNmCodisBD
                 object XResultados = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (XResultados == null)
                 {
-                    return (object)DBNull.Value;
+                    return DBNull.Value;
                 }
                 else
                 {
@@ -405,8 +405,7 @@ namespace KNmCodisBD
         {
             try
             {
-                DateTime iResultado = com.BuscarFechaServidor();
-                return iResultado;
+                return com.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -507,8 +506,7 @@ namespace KNmCodisBD
             {
                 // Casteo / conversión de object [] tipado obligatorio
                 object[] iDataIN = (object[])pDataIN;
-                int iResultado = com.GenerarRMT(iDataIN);
-                return iResultado;
+                return com.GenerarRMT(iDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
