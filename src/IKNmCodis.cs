@@ -1,10 +1,5 @@
-using KactusDiscovery;
-using KNmCodisBD.ServiceReference;
-using Microsoft.CSharp;
 using System;
-using System.CodeDom.Compiler;
 using System.Runtime.InteropServices;
-using System.ServiceModel;
 
 namespace KNmCodisBD
 {

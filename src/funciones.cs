@@ -1,8 +1,5 @@
 using KNmCodisBD.ServiceReference;
-using Microsoft.CSharp;
 using System;
-using System.CodeDom.Compiler;
-using System.Resources;
 using System.Runtime.InteropServices;
 
 namespace KNmCodisBD
